@@ -441,7 +441,7 @@ namespace Scrpts
 
             foreach (var item in childs)
             {
-                if (item.ActuallyRowType == ActuallyRowType.OnGame)
+                if (item.ActuallyRowType == Type.GameGrid)
                     item.OnPointerUp(null);
             }
 

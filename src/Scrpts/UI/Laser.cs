@@ -438,21 +438,21 @@ namespace Scrpts.UI
             /// </summary>
             public Vector3 GetPointByIndex(int elementIndex)
             {
-                (LaserSystem laser, Vector3 point, int index) LaserData = lasers.LastOrDefault(el => el.index == elementIndex);
+                (LaserSystem laser, Vector3 point, int index) LaserData = lasers.LastOrDefault(el => el.Item3 == elementIndex);
 
                 if (LaserData.laser != null)
                 {
                     return LaserData.point;
                 }
 
-                (MirrorSystem mirror, Vector3 point, int index) MirrorData = mirrors.LastOrDefault(el => el.index == elementIndex);
+                (MirrorSystem mirror, Vector3 point, int index) MirrorData = mirrors.LastOrDefault(el => el.Item3 == elementIndex);
 
                 if (MirrorData.mirror != null)
                 {
                     return MirrorData.point;
                 }
 
-                (StarSystem star, Vector3 point, int index) StarData = stars.LastOrDefault(el => el.index == elementIndex);
+                (StarSystem star, Vector3 point, int index) StarData = stars.LastOrDefault(el => el.Item3 == elementIndex);
 
                 if (StarData.star != null)
                 {

@@ -1,0 +1,4 @@
+namespace Scrpts.Game_Level
+{
+    public enum TrophyType { Gold, Silver, Bronze }
+}
