@@ -171,9 +171,9 @@ public sealed class Session
             if (go.TryGetComponent(out TMP_InputField input)) parts.Add($"input \"{input.text}\"");
             if (go.TryGetComponent(out Toggle toggle)) parts.Add($"toggle {(toggle.isOn ? "on" : "off")}");
             if (go.TryGetComponent(out TMP_Dropdown dropdown)) parts.Add($"value {dropdown.value}");
-            if (parts.Count == 0) continue;
             float z = go.transform.eulerAngles.z;
             if (Math.Abs(z) > 0.005f && Math.Abs(z - 360) > 0.005f) parts.Add($"rotation {z:0.##}");
+            if (parts.Count == 0) continue;
             output.WriteLine($"{PathOf(go, names)} ({go.name}): {string.Join(", ", parts)}");
         }
     }

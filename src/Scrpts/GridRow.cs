@@ -48,9 +48,9 @@ namespace Scrpts
                     renderer.Init(levelIndex);
                 }
 
-                // The system index is built in a different way, from the parent's sibling index
-                // with a stride of 25, so it can differ from the renderer index.
-                levelIndex = transform.parent.GetSiblingIndex() * 25 + index * cellCount + i;
+                // The system index uses the parent's sibling index, as the system rows sit directly
+                // on their page, with the same stride of 24.
+                levelIndex = transform.parent.GetSiblingIndex() * 24 + index * cellCount + i;
                 
                 if (go.TryGetComponent<LevelButtonSystem>(out var system))
                 {

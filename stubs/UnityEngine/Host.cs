@@ -82,6 +82,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, FixedUpdate, Update, destruction, layout, end of frame, scene load.</summary>
         public static void Frame()
         {
+            DestroyPending();
             foreach (var b in Behaviours().Where(b => b.onEnabled && !b.started).ToList())
             {
                 if (!b.onEnabled || b.started) continue;
@@ -95,12 +96,7 @@ namespace UnityEngine
             Resume(w => w is null || w is WaitForSeconds s && Time.time >= s.until || w is WaitUntil u && u.predicate()
                         || w is Coroutine c && c.done);
 
-            foreach (var pending in pendingDestroys.Where(p => p.time <= Time.time).ToList())
-            {
-                pendingDestroys.Remove(pending);
-                DestroyNow(pending.target);
-            }
-
+            DestroyPending();
             UI.LayoutGroup.ApplyAll();
             Resume(w => w is WaitForEndOfFrame);
 
@@ -111,6 +107,15 @@ namespace UnityEngine
                 LoadScene(scene);
             }
             Time.Advance();
+        }
+
+        static void DestroyPending()
+        {
+            foreach (var pending in pendingDestroys.Where(p => p.time <= Time.time).ToList())
+            {
+                pendingDestroys.Remove(pending);
+                DestroyNow(pending.target);
+            }
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() => LiveObjects().SelectMany(g => g.components).OfType<MonoBehaviour>();

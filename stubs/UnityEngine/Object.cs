@@ -12,7 +12,13 @@ namespace UnityEngine
     {
         internal bool destroyed;
 
-        public string name { get; set; }
+        string objectName;
+
+        public virtual string name
+        {
+            get => objectName;
+            set => objectName = value;
+        }
 
         static bool IsNull(Object o) => o is null || o.destroyed;
 
@@ -119,10 +125,15 @@ namespace UnityEngine
 
         public string tag => gameObject.tag;
 
+        public override string name
+        {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
+
         internal void Attach(GameObject owner)
         {
             gameObject = owner;
-            name = owner.name;
             owner.components.Add(this);
         }
 

@@ -355,9 +355,8 @@ namespace Scrpts.Game_Level
 
             yield return new WaitForEndOfFrame();
 
-            // Always set to true after the drop, whatever editableObject says; the stored Editable
-            // flag is not applied here.
-            objectUIExtension.EditableObject = true;
+            // The stored Editable flag is applied after the drop.
+            objectUIExtension.EditableObject = editableObject;
 
             yield return new WaitForEndOfFrame();
 

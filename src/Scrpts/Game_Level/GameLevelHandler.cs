@@ -472,7 +472,7 @@ namespace Scrpts.Game_Level
         /// </summary>
         static void ReadLevelData(ref GameLevelData data, int index, bool editorData = false)
         {
-            if (!DataHandler.FileExist(DataHandler.GetFolderPath((LevelDataPath))))
+            if (!DataHandler.FileExist(DataHandler.GetFolderPath((editorData ? EditorName : "") + LevelDataPath)))
             {
                 if (!editorData)
                 {

@@ -14,7 +14,7 @@ namespace Scrpts.UI.Drag___Drop_System
 
         /// <summary>
         /// Shop panels accept objects only in the editor scene, and spawner panels never accept
-        /// them; objects of GameGrid type are always refused.
+        /// them; objects already on the game grid follow the backpack's rule.
         /// </summary>
         public bool CanDropObject(Type objectType)
         {
@@ -30,7 +30,7 @@ namespace Scrpts.UI.Drag___Drop_System
                 return (type is not Type.Shop || Scenes.IsEditorScene) &&
                        type is not Type.EditorSpawner;
             }
-            if (objectType == Type.Backpack)
+            if (objectType == Type.Backpack || objectType == Type.GameGrid)
             {
                 return (type is not Type.Shop || Scenes.IsEditorScene) &&
                        type is not Type.EditorSpawner;
