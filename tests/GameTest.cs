@@ -66,12 +66,12 @@ public abstract class GameTest : IDisposable
     {
         Run("click Editor", "wait 5",
             "drag Spawners/0/0 Grid/10/2", "drag Spawners/0/1 Grid/10/8", "drag Spawners/0/2 Grid/14/8",
-            "drag Spawners/0/3 Grid/17/8", "drag Spawners/0/1 Backpack/0/0", "drag Spawners/0/1 Shop/0/1", "wait 3",
+            "drag Spawners/0/3 Grid/17/8", "drag Spawners/0/1 Backpack/0/0", "drag Spawners/0/1 Shop/0/0", "wait 3",
             "click Grid/10/8/0", "click DegreesUp", "click DegreesUp", "click DegreesUp", "wheel 1", "wait 3",
             "click RewardUp", "click RewardUp",
             "click Grid/14/8/0", "click RewardUp", "click RewardUp", "click RewardUp",
             "click Grid/17/8/0", "click RewardUp", "click RewardUp",
-            "click Shop/0/1/0", "click PriceUp");
+            "click Shop/0/0/0", "click PriceUp");
         for (int i = 0; i < 8; i++) Run("click GoldDown");
         Run("click Leave", "wait 3");
     }

@@ -41,7 +41,7 @@ public class PlayTests : GameTest
     public void Job6_a_level_is_built_from_its_files_and_its_tutorial_opens()
     {
         PlayLevel();
-        foreach (var cell in new[] { "Grid/10/2", "Grid/10/8", "Grid/14/8", "Grid/17/8", "Backpack/0/0", "Shop/0/1" })
+        foreach (var cell in new[] { "Grid/10/2", "Grid/10/8", "Grid/14/8", "Grid/17/8", "Backpack/0/0", "Shop/0/0" })
             Assert.True(HasPiece(cell), cell);
         Assert.Equal(45, Find("Grid/10/8/0").transform.eulerAngles.z, 2);
         Assert.True(Find("Tutorial").activeSelf);
@@ -81,13 +81,13 @@ public class PlayTests : GameTest
         Assert.True(HasPiece("Grid/10/2"));
         Assert.False(HasPiece("Grid/4/4"));
 
-        Run("drag Shop/0/1 Grid/5/5", "wait 3");
-        Assert.True(HasPiece("Grid/5/5") && HasPiece("Shop/0/1"));
+        Run("drag Shop/0/0 Grid/5/5", "wait 3");
+        Assert.True(HasPiece("Grid/5/5") && HasPiece("Shop/0/0"));
         Assert.Equal(60, GameLevel.GetPointsBalance(0));
 
-        Run("drag Shop/0/1 Shop/1/1", "wait 3");
+        Run("drag Shop/0/0 Shop/1/1", "wait 3");
         Assert.False(HasPiece("Shop/1/1"));
-        Assert.True(HasPiece("Shop/0/1"));
+        Assert.True(HasPiece("Shop/0/0"));
 
         Run("click Leave", "wait 3");
         var grid = Data("Grid/GridLevelData_0.json");

@@ -89,9 +89,9 @@ public class RuleTests : GameTest
     public void A_shop_piece_over_the_balance_vanishes_and_costs_nothing()
     {
         PlayLevel();
-        Run("drag Backpack/0/0 Grid/10/5", "wait 10", "drag Shop/0/1 Grid/5/5", "wait 3");
+        Run("drag Backpack/0/0 Grid/10/5", "wait 10", "drag Shop/0/0 Grid/5/5", "wait 3");
         Assert.False(HasPiece("Grid/5/5"));
-        Assert.True(HasPiece("Shop/0/1"));
+        Assert.True(HasPiece("Shop/0/0"));
         Assert.Equal(0, GameLevel.GetPointsBalance(0));
     }
 

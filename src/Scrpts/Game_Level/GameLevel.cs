@@ -360,11 +360,11 @@ namespace Scrpts.Game_Level
 
             yield return new WaitForEndOfFrame();
 
-            // Outside the editor, shop items stop here with only their row type set; their reward
-            // and price are not pushed into a system component.
+            // Outside the editor, shop items stop here; their reward and price are not pushed into
+            // a system component, and their row type stays unset, so picking up a copy to buy
+            // removes no shop data before its price is read.
             if (type == Type.Shop && !Scenes.IsEditorScene)
             {
-                objectUIExtension.ActuallyRowType = Type.Shop;
                 yield break;
             }
 
