@@ -48,9 +48,6 @@ public abstract class GameTest : IDisposable
 
     protected static Image Image(string path) => Find(path).GetComponent<Image>();
 
-    protected static bool Active(string path) => Host.LiveObjects().Any(g => g.name == path.Split('/')[0] && g.activeInHierarchy)
-                                                 && Find(path).activeInHierarchy;
-
     protected static PlayerData PlayerData => Player.Instance.Data;
 
     protected static int Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex;

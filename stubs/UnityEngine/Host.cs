@@ -36,7 +36,7 @@ namespace UnityEngine
             holdWake++;
             try { build(); }
             finally { holdWake--; }
-            foreach (var go in wake != null ? new List<GameObject> { wake() } : LiveObjects().Where(g => g.transform.parent is null).ToList())
+            foreach (var go in wake != null ? new List<GameObject> { wake() } : Roots())
                 UpdateActivation(go);
         }
 
@@ -58,14 +58,16 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) => objects.Add(go);
 
-        internal static int RootIndex(Transform t) => LiveObjects().Where(g => g.transform.parent is null).ToList().IndexOf(t.gameObject);
+        static List<GameObject> Roots() => LiveObjects().Where(g => g.transform.parent is null).ToList();
+
+        internal static int RootIndex(Transform t) => Roots().IndexOf(t.gameObject);
 
         internal static void RequestScene(int buildIndex) => pendingScene = buildIndex;
 
         /// <summary>Loads a scene at once: the objects not kept are destroyed, the new ones built and woken.</summary>
         public static void LoadScene(int buildIndex)
         {
-            foreach (var go in LiveObjects().Where(g => g.transform.parent is null && !g.keptOnLoad).ToList())
+            foreach (var go in Roots().Where(g => !g.keptOnLoad))
                 DestroyNow(go);
             activeScene = buildIndex;
             Build(sceneBuilders[buildIndex]);
@@ -75,7 +77,7 @@ namespace UnityEngine
         /// <summary>Destroys every object, as Unity does when the player quits.</summary>
         public static void Quit()
         {
-            foreach (var go in LiveObjects().Where(g => g.transform.parent is null).ToList())
+            foreach (var go in Roots())
                 DestroyNow(go);
         }
 
