@@ -73,6 +73,8 @@ public class PlayTests : GameTest
     public void Job8_pieces_move_from_the_backpack_and_between_cells_editor_pieces_stay_and_shop_pieces_are_bought()
     {
         PlayLevel();
+        Run("drag Backpack/0/0 Shop/1/1", "wait 3");
+        Assert.True(HasPiece("Backpack/0/0"));
         Run("drag Backpack/0/0 Grid/2/2", "wait 3", "drag Grid/2/2 Grid/3/3", "wait 3");
         Assert.False(HasPiece("Backpack/0/0") || HasPiece("Grid/2/2"));
         Assert.True(HasPiece("Grid/3/3"));

@@ -35,7 +35,7 @@ namespace Scrpts.UI.Drag___Drop_System
 
         /// <summary>
         /// The type before the drop is kept because the base call overwrites type with the target
-        /// panel's type.
+        /// panel's type when that panel accepts the drop.
         /// </summary>
         public override void OnPointerUp(PointerEventData eventData = null)
         {

@@ -132,10 +132,11 @@ namespace Scrpts.UI.Drag___Drop_System
                 {
                     parent = lastParent;
                 }
-
-                // The object takes on the target panel's type even when the drop is refused and it
-                // returns to lastParent.
-                type = panelUIExtension.GetType();
+                else
+                {
+                    // Only an accepted drop gives the object the target panel's type.
+                    type = panelUIExtension.GetType();
+                }
             }
             
             transform.SetParent(parent);
