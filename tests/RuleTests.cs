@@ -68,6 +68,14 @@ public class RuleTests : GameTest
         Assert.Equal(-9.5f, points[2].y, 3);
         Assert.Same(mirror, Assert.Single(data.mirrors).Item1);
         Assert.Same(star, Assert.Single(data.stars).Item1);
+
+        // Struck 0.4 off its centre, a mirror is left once; sent back and forth, a beam stops at 100 elements.
+        Piece<MirrorSystem>(new Vector3(3, 20.4f), 0, new Vector2(0.1f, 1)).IsOnGrid = true;
+        var offCentre = new GameObject("Laser").AddComponent<LineRenderer>().StartCalculateNewReflect(new Vector3(0.5f, 20), new Vector3(1, 0), 40);
+        Assert.Equal("(3.0, 20.0) (-37.0, 20.0)", string.Join(" ", offCentre.GetSortedPoints().Skip(1).Select(p => $"({p.x:0.0}, {p.y:0.0})")));
+        Piece<MirrorSystem>(new Vector3(-3, 40), 0, new Vector2(0.1f, 1)).IsOnGrid = true;
+        Piece<MirrorSystem>(new Vector3(3, 40), 0, new Vector2(0.1f, 1)).IsOnGrid = true;
+        Assert.Equal(100, new GameObject("Laser").AddComponent<LineRenderer>().StartCalculateNewReflect(new Vector3(0, 40), new Vector3(1, 0), 40).DataSize);
     }
 
     [Fact]

@@ -32,10 +32,12 @@ namespace Scrpts.UI
             return ReflectData.MergeReflectData(reflectDatas) ;
         }
 
+        private const int MaxPathSize = 100;
+
         /// <summary>
-        /// Recurses once per mirror hit and stops when a segment ends on a non-mirror. Nothing caps
-        /// the depth, so mirrors that send the beam back and forth keep recursing until the stack
-        /// runs out.
+        /// Recurses once per mirror hit and stops when a segment ends on a non-mirror, or once the
+        /// path holds MaxPathSize elements, so mirrors that send the beam back and forth end the
+        /// path instead of recursing until the stack runs out.
         /// </summary>
         private static ReflectData CalculateNewReflect(this LineRenderer lineRenderer, Vector3 startPos, Vector3 direction, float laserDistance, int dataSize)
         {
@@ -49,7 +51,7 @@ namespace Scrpts.UI
             bool hasMirrorHit = result.Item3;
 
             // A segment that ended on a wall or at full distance ends the path.
-            if (!hasMirrorHit)
+            if (!hasMirrorHit || dataSize + reflectDataTemp.DataSize >= MaxPathSize)
             {
                 return reflectDataTemp;
             }
@@ -118,9 +120,9 @@ namespace Scrpts.UI
                 }
                 else if (hits[i].collider.TryGetComponent(out MirrorSystem mirror))
                 {
-                    // Mirrors held off the grid are ignored, and so is the source mirror (the same
-                    // 0.25 rule).
-                    if (!mirror.IsOnGrid || Vector3.Distance(startPos, mirror.transform.position) < 0.25f) continue;
+                    // Mirrors held off the grid are ignored, and so is the source mirror: a segment
+                    // starts on its axis, so it is hit within 0.25 units of the segment start.
+                    if (!mirror.IsOnGrid || Vector2.Distance(startPos, hits[i].point) < 0.25f) continue;
 
                     hitData = hits[i];
                     Vector3 hitPoint = hitData.FixedHitPoint(raycast);
@@ -219,13 +221,12 @@ namespace Scrpts.UI
 
         /// <summary>
         /// Slope–intercept intersection of two infinite lines. A vertical line uses an infinite
-        /// slope. Returns null only when both lines are vertical on the same x, or when the slopes
-        /// are equal.
+        /// slope. Returns null only when both lines are vertical, or when the slopes are equal.
         /// </summary>
         private static Vector2[] FindIntersectionPoints(Vector2 point1Eq1, Vector2 point2Eq1, Vector2 point1Eq2, Vector2 point2Eq2)
         {
             // Check if the lines are vertical and thus have no unique intersection point
-            if (point1Eq1.x == point2Eq1.x && point1Eq2.x == point2Eq2.x && point1Eq1.x == point1Eq2.x)
+            if (point1Eq1.x == point2Eq1.x && point1Eq2.x == point2Eq2.x)
             {
                 System.Console.WriteLine("The lines are vertical and have no unique intersection point.");
                 return null;
@@ -463,8 +464,8 @@ namespace Scrpts.UI
             }
 
             /// <summary>
-            /// Places each element at its index. Stars are set to zero, and every zero vertex is
-            /// then removed. A real point exactly at the world origin is therefore dropped too.
+            /// Places each element at its index. Stars are marked with a NaN x, and every marked
+            /// vertex is then removed.
             /// </summary>
             public Vector3[] GetSortedPoints()
             {
@@ -483,7 +484,7 @@ namespace Scrpts.UI
 
                 foreach ((StarSystem star, Vector3 point, int data) in stars)
                 {
-                    points[data] = Vector3.zero;
+                    points[data] = new Vector3(float.NaN, 0, 0);
                 }
 
                 foreach ((Vector3 point, int data) in this.points)
@@ -495,7 +496,7 @@ namespace Scrpts.UI
 
                 for(int i = 0; i < listofpoints.Count; i++)
                 {
-                    if(listofpoints[i] == Vector3.zero)
+                    if(float.IsNaN(listofpoints[i].x))
                     {
                         listofpoints.RemoveAt(i);
                         i--;
