@@ -41,12 +41,12 @@ public class LevelButtonRenderer : MonoBehaviour
         buttonLevelTitleText.color = lockedTextColor;
         OnSelectButton += UpdateButton;
         SelectButton += Select;
-        // This is never unsubscribed in OnDestroy, unlike the other two handlers.
         LevelButtonSystem.OnInitRenderer += RegisterSystem;
     }
 
     private void OnDestroy()
     {
+        LevelButtonSystem.OnInitRenderer -= RegisterSystem;
         SelectButton -= Select;
         OnSelectButton -= UpdateButton;
     }

@@ -451,6 +451,9 @@ namespace Scrpts
 
         public void ChangePointsPrice(int direction)
         {
+            if (lastObjectSelected == null)
+                return;
+
             // Price changes in steps of 10 per click.
             int value = 10 * direction;
 
@@ -482,6 +485,9 @@ namespace Scrpts
 
         public void ChangePointsReward(int direction)
         {
+            if (lastObjectSelected == null)
+                return;
+
             // Reward changes in steps of 10 per click.
             int value = 10 * direction;
 

@@ -119,7 +119,7 @@ namespace Scrpts
                 
                 // Unit direction scaled to length 100.
                 Vector3 target = (Vector2.zero + new Vector2(x,y)) * 100;
-                Gizmos.DrawRay(new Ray(transform.position, target));
+                Gizmos.DrawRay(transform.position, target);
             }
         }
     }

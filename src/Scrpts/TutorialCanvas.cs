@@ -39,6 +39,10 @@ namespace Scrpts
 
         private void NextPageInputHandler(Vector2 input)
         {
+            // A closed tutorial ignores the arrows, so its page index stays at the finished mark.
+            if (!tutorialContainer.gameObject.activeSelf)
+                return;
+
             // Only the horizontal part of the input counts; pressing only up or down shows the
             // same page again.
             int direction = 0;

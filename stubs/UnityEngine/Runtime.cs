@@ -44,7 +44,7 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static void DrawRay(Ray ray)
+        public static void DrawRay(Vector3 from, Vector3 direction)
         {
         }
     }
