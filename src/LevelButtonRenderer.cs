@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using Scrpts;
 using Scrpts.Game_Level;
 using Scrpts.UI.Drag___Drop_System;
 using System;
@@ -86,7 +87,7 @@ public class LevelButtonRenderer : MonoBehaviour
     {
         // Depende da scene:
 
-        bool canPassWithoutBonusLevel = SceneManager.GetActiveScene().buildIndex != 1;
+        bool canPassWithoutBonusLevel = SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex;
 
         if (!Player.Instance.Data.UnlockedLevels.Contains(_indexID) && !canPassWithoutBonusLevel)
         {
@@ -113,7 +114,7 @@ public class LevelButtonRenderer : MonoBehaviour
 
         buttonLevelTitleText.color = lockedTextColor;
 
-        bool isInGameScene = SceneManager.GetActiveScene().buildIndex != 1;
+        bool isInGameScene = SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex;
 
         // Se a scene for diferente da bonus level passar de fase
         if (isInGameScene)

@@ -655,7 +655,7 @@ namespace Scrpts
 
         public void Leave()
         {
-            SceneManager.LoadScene(0);
+            SceneManager.LoadScene(Scenes.MenuSceneIndex);
         }
     }
 }

@@ -192,7 +192,7 @@ namespace Scrpts.Game_Level
 
             // Only build index 1 records the last played level, so opening a level from another
             // scene does not move the player's resume point.
-            if (SceneManager.GetActiveScene().buildIndex == 1)
+            if (SceneManager.GetActiveScene().buildIndex == Scenes.GameSceneIndex)
             {
                 Player.Instance.Data.LastLevel = GameLevelIndex;
             }

@@ -110,7 +110,7 @@ namespace Scrpts.UI
         private void OnStartHitMirrorHandler()
         {
             // Hit reporting only runs in the scene with build index 1; elsewhere a hit is ignored.
-            if(SceneManager.GetActiveScene().buildIndex != 1) return;
+            if(SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex) return;
             
             Debug.Log("On Hit Mirror");
             
@@ -124,7 +124,7 @@ namespace Scrpts.UI
         
         private void OnStopHitMirrorHandler()
         {
-            if(SceneManager.GetActiveScene().buildIndex != 1) return;
+            if(SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex) return;
             
             Debug.Log("On Stop Hit Mirror");
 

@@ -130,7 +130,7 @@ namespace Scrpts.UI
             
             // Capture is set before the scene check, so stars spin in every scene while only build
             // index 1 reports hits.
-            if(SceneManager.GetActiveScene().buildIndex != 1) return;
+            if(SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex) return;
             
             Debug.Log("On Hit Star");
             
@@ -148,7 +148,7 @@ namespace Scrpts.UI
             
             IsCaptured = false;
             
-            if(SceneManager.GetActiveScene().buildIndex != 1) return;
+            if(SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex) return;
             
             Debug.Log("On Stop Hit Star");
 
