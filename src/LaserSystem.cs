@@ -200,9 +200,9 @@ public class LaserSystem : MonoBehaviour
     {
         // The broadcast waits for the end of the frame and a physics step, so colliders are at
         // their new positions before every laser raycasts again.
-        StartCoroutine(OnDropDownMirrorDelayed());
+        StartCoroutine(OnDropDownLaserDelayed());
     }
-    System.Collections.IEnumerator OnDropDownMirrorDelayed()
+    System.Collections.IEnumerator OnDropDownLaserDelayed()
     {
         yield return new WaitForEndOfFrame();
         yield return new WaitForFixedUpdate();

@@ -114,10 +114,10 @@ public class LevelButtonRenderer : MonoBehaviour
 
         buttonLevelTitleText.color = lockedTextColor;
 
-        bool isInGameScene = SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex;
+        bool isOutsideGameScene = SceneManager.GetActiveScene().buildIndex != Scenes.GameSceneIndex;
 
         // Se a scene for diferente da bonus level passar de fase
-        if (isInGameScene)
+        if (isOutsideGameScene)
         {
             buttonLevelTitleText.color = avaiableTextColor;
             return;

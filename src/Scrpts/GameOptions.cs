@@ -30,7 +30,7 @@ namespace Scrpts
         /// <summary>
         /// 0 - no rotation
         /// 1 - 22.5
-        /// 2 - 26.18
+        /// 2 - 26.57 and 18.43 in turn
         /// 3 - 45.0
         /// </summary>
         [SerializeField] int degreesType;
@@ -174,7 +174,7 @@ namespace Scrpts
                 return;
 
             // Stars never rotate.
-            if (lastObjectSelected.TryGetComponent(out StarRenderer laser))
+            if (lastObjectSelected.TryGetComponent(out StarRenderer star))
                 return;
 
             switch (degreesType)
@@ -202,13 +202,13 @@ namespace Scrpts
             // atan(1) is 45 degrees, so both step values are 45.
             firstValue = secondValue = Mathf.Atan(1f) * Mathf.Rad2Deg;
 
-            var objectTransfrom = lastObjectSelected.transform.parent;
+            var objectTransform = lastObjectSelected.transform.parent;
             // The cell's sibling index gives x and its row's sibling index gives y.
-            var POSITION = new Vector2Int(objectTransfrom.GetSiblingIndex(), objectTransfrom.parent.GetSiblingIndex());
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
             var bools = GetObjectBools();
-            double Rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
+            double rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
 
-            nextValue = NextValueIsFirstValue(firstValue, secondValue, direction, Rotation, POSITION, bools.Item1, bools.Item2, bools.Item3);
+            nextValue = GetNextStep(firstValue, secondValue, direction, rotation, position, bools.Item1, bools.Item2, bools.Item3);
 
             ChangeObjectRotation(direction, nextValue);
         }
@@ -219,12 +219,12 @@ namespace Scrpts
             // Half of atan(1), giving 22.5 degrees for both steps.
             firstValue = secondValue = Mathf.Atan(1f) * Mathf.Rad2Deg / 2;
 
-            var objectTransfrom = lastObjectSelected.transform.parent;
-            var POSITION = new Vector2Int(objectTransfrom.GetSiblingIndex(), objectTransfrom.parent.GetSiblingIndex());
+            var objectTransform = lastObjectSelected.transform.parent;
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
             var bools = GetObjectBools();
-            double Rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
+            double rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
 
-            nextValue = NextValueIsFirstValue(firstValue, secondValue, direction, Rotation, POSITION, bools.Item1, bools.Item2, bools.Item3);
+            nextValue = GetNextStep(firstValue, secondValue, direction, rotation, position, bools.Item1, bools.Item2, bools.Item3);
 
 
             ChangeObjectRotation(direction, nextValue);
@@ -236,12 +236,12 @@ namespace Scrpts
             firstValue = Mathf.Atan(1f / 2) * Mathf.Rad2Deg / 2;
             secondValue = Mathf.Atan(1f / 3) * Mathf.Rad2Deg / 2;
 
-            var objectTransfrom = lastObjectSelected.transform.parent;
-            var POSITION = new Vector2Int(objectTransfrom.GetSiblingIndex(), objectTransfrom.parent.GetSiblingIndex());
+            var objectTransform = lastObjectSelected.transform.parent;
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
             var bools = GetObjectBools();
-            double Rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
+            double rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
 
-            nextValue = NextValueIsFirstValue(firstValue, secondValue, direction, Rotation, POSITION, bools.Item1, bools.Item2, bools.Item3);
+            nextValue = GetNextStep(firstValue, secondValue, direction, rotation, position, bools.Item1, bools.Item2, bools.Item3);
 
             ChangeObjectRotation(direction, nextValue);
         }
@@ -254,12 +254,12 @@ namespace Scrpts
             firstValue = Mathf.Atan(1f / 2) * Mathf.Rad2Deg;
             secondValue = Mathf.Atan(1f / 3) * Mathf.Rad2Deg;
 
-            var objectTransfrom = lastObjectSelected.transform.parent;
-            var POSITION = new Vector2Int(objectTransfrom.GetSiblingIndex(), objectTransfrom.parent.GetSiblingIndex());
+            var objectTransform = lastObjectSelected.transform.parent;
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
             var bools = GetObjectBools();
-            double Rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
+            double rotation = lastObjectSelected.transform.GetChild(0).eulerAngles.z;
 
-            nextValue = NextValueIsFirstValue(firstValue, secondValue, direction, Rotation, POSITION, bools.Item1, bools.Item2, bools.Item3);
+            nextValue = GetNextStep(firstValue, secondValue, direction, rotation, position, bools.Item1, bools.Item2, bools.Item3);
 
             ChangeObjectRotation(direction, nextValue);
         }
@@ -310,7 +310,7 @@ namespace Scrpts
         /// nearest listed angle in the turn direction, within the same 90-degree range. A tolerance
         /// of 0.1 degrees applies throughout.
         /// </summary>
-        double NextValueIsFirstValue(double firstValue, double secondValue, int direction, double Rotation, Vector2Int Position, bool IsOnGrid, bool IsOnInventory, bool IsOnShop)
+        double GetNextStep(double firstValue, double secondValue, int direction, double Rotation, Vector2Int Position, bool IsOnGrid, bool IsOnInventory, bool IsOnShop)
         {
             var r = Rotation;
 
@@ -457,15 +457,15 @@ namespace Scrpts
             // Price changes in steps of 10 per click.
             int value = 10 * direction;
 
-            var objectTransfrom = lastObjectSelected.transform.parent;
-            var POSITION = new Vector2Int(objectTransfrom.GetSiblingIndex(), objectTransfrom.parent.GetSiblingIndex());
+            var objectTransform = lastObjectSelected.transform.parent;
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
             var bools = GetObjectBools();
 
             // The level data is updated first; the value is then read back so the piece's
             // component shows the stored value, not a local sum.
-            GameLevel.ChangeObjectPointsPrice?.Invoke(POSITION, value, bools.Item1, bools.Item2, bools.Item3);
+            GameLevel.ChangeObjectPointsPrice?.Invoke(position, value, bools.Item1, bools.Item2, bools.Item3);
 
-            var pointsToChange = GameLevel.GetObjectPointsPrice(POSITION, bools.Item1, bools.Item2, bools.Item3);
+            var pointsToChange = GameLevel.GetObjectPointsPrice(position, bools.Item1, bools.Item2, bools.Item3);
 
             if (lastObjectSelected.TryGetComponent(out MirrorRenderer mirror))
             {
@@ -491,13 +491,13 @@ namespace Scrpts
             // Reward changes in steps of 10 per click.
             int value = 10 * direction;
 
-            var objectTransfrom = lastObjectSelected.transform.parent;
-            var POSITION = new Vector2Int(objectTransfrom.GetSiblingIndex(), objectTransfrom.parent.GetSiblingIndex());
+            var objectTransform = lastObjectSelected.transform.parent;
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
             var bools = GetObjectBools();
 
-            GameLevel.ChangeObjectPointsReward?.Invoke(POSITION, value, bools.Item1, bools.Item2, bools.Item3);
+            GameLevel.ChangeObjectPointsReward?.Invoke(position, value, bools.Item1, bools.Item2, bools.Item3);
 
-            var pointsToChange = GameLevel.GetObjectPointsReward(POSITION, bools.Item1, bools.Item2, bools.Item3);
+            var pointsToChange = GameLevel.GetObjectPointsReward(position, bools.Item1, bools.Item2, bools.Item3);
 
             if (lastObjectSelected.TryGetComponent(out MirrorRenderer mirror))
             {
@@ -527,7 +527,7 @@ namespace Scrpts
             }
             var objectTransform = lastObjectSelected.transform.parent;
 
-            var POSITION = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
 
             var bools = GetObjectBools();
 
@@ -540,9 +540,9 @@ namespace Scrpts
                 return;
             }
 
-            int deg = GameLevel.GetObjectPointsPrice(POSITION, bools.Item1, bools.Item2, bools.Item3);
+            int price = GameLevel.GetObjectPointsPrice(position, bools.Item1, bools.Item2, bools.Item3);
 
-            var textValue = $"{deg}";
+            var textValue = $"{price}";
 
             Debug.Log("UpdatePriceText textValue: " + textValue);
 
@@ -562,7 +562,7 @@ namespace Scrpts
             }
             var objectTransform = lastObjectSelected.transform.parent;
 
-            var POSITION = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
+            var position = new Vector2Int(objectTransform.GetSiblingIndex(), objectTransform.parent.GetSiblingIndex());
             var bools = GetObjectBools();
 
             // Like the price, the reward reads 0 when the piece is in none of the three places.
@@ -572,9 +572,9 @@ namespace Scrpts
                     RewardText.text = "0";
                 return;
             }
-            int deg = GameLevel.GetObjectPointsReward(POSITION, bools.Item1, bools.Item2, bools.Item3);
+            int reward = GameLevel.GetObjectPointsReward(position, bools.Item1, bools.Item2, bools.Item3);
 
-            var textValue = $"{deg}";
+            var textValue = $"{reward}";
 
             Debug.Log("UpdateRewardText textValue: " + textValue);
 
@@ -636,18 +636,18 @@ namespace Scrpts
         {
             if (lastObjectSelected.TryGetComponent(out LaserRenderer laser))
             {
-                var laserBool = laser.transform.GetChild(0).GetComponent<LaserSystem>();
-                return (laserBool.IsOnGrid, laserBool.IsOnInventory, laserBool.IsOnShop);
+                var laserSystem = laser.transform.GetChild(0).GetComponent<LaserSystem>();
+                return (laserSystem.IsOnGrid, laserSystem.IsOnInventory, laserSystem.IsOnShop);
             }
             else if (lastObjectSelected.TryGetComponent(out MirrorRenderer mirror))
             {
-                var mirrorBool = mirror.transform.GetChild(0).GetComponent<MirrorSystem>();
-                return (mirrorBool.IsOnGrid, mirrorBool.IsOnInventory, mirrorBool.IsOnShop);
+                var mirrorSystem = mirror.transform.GetChild(0).GetComponent<MirrorSystem>();
+                return (mirrorSystem.IsOnGrid, mirrorSystem.IsOnInventory, mirrorSystem.IsOnShop);
             }
             else if (lastObjectSelected.TryGetComponent(out StarRenderer star))
             {
-                var starBool = star.transform.GetChild(0).GetComponent<StarSystem>();
-                return (starBool.IsOnGrid, starBool.IsOnInventory, starBool.IsOnShop);
+                var starSystem = star.transform.GetChild(0).GetComponent<StarSystem>();
+                return (starSystem.IsOnGrid, starSystem.IsOnInventory, starSystem.IsOnShop);
             }
 
             return (false, false, false);

@@ -86,36 +86,36 @@ namespace Scrpts
 
             // Draws rays in the editor only for NotAllowed cells: 1 + 4*8 = 33 angles, with steps
             // that switch between 13.3 and 9.2 degrees every two rays.
-            var angels = new List<float>();
+            var angles = new List<float>();
             
-            angels.Add(0);
+            angles.Add(0);
             for (int i = 0; i < 4; i++)
             {
 
-                float speed;
+                float step;
 
                 var y = 0;
-                var diodik = i % 2 != 0;
+                var shortStep = i % 2 != 0;
                 for (int j = 0; j < 8; j++)
                 {
                     y++;
 
                     // For even i the steps go 13.3, 13.3, 9.2, 9.2, ...; for odd i they start at
                     // 9.2.
-                    speed = diodik ? 9.2f : 13.3f;
-                    angels.Add(angels[angels.Count - 1] + speed);
+                    step = shortStep ? 9.2f : 13.3f;
+                    angles.Add(angles[angles.Count - 1] + step);
                     if (y == 2)
                     {
                         y = 0;
-                        diodik = !diodik;
+                        shortStep = !shortStep;
                     }
                 }
             }
 
-            for (int i = 0; i < angels.Count; i++)
+            for (int i = 0; i < angles.Count; i++)
             {
-                var x = Mathf.Cos(angels[i] * Mathf.Deg2Rad);
-                var y = Mathf.Sin(angels[i] * Mathf.Deg2Rad);
+                var x = Mathf.Cos(angles[i] * Mathf.Deg2Rad);
+                var y = Mathf.Sin(angles[i] * Mathf.Deg2Rad);
                 
                 // Unit direction scaled to length 100.
                 Vector3 target = (Vector2.zero + new Vector2(x,y)) * 100;

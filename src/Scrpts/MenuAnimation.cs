@@ -17,7 +17,7 @@ namespace Scrpts
         
         private LineRenderer laserRenderer;
         private int verticesCount;
-        private float time;
+        private float segmentLength;
         private Vector3 lastPos;
         private int countOfStarRotation;
         
@@ -30,8 +30,8 @@ namespace Scrpts
 
         private void FixedUpdate()
         {
-            // time is the current segment's length in world units and grows by speed per second.
-            time += Time.fixedDeltaTime * speed;
+            // The current segment's length in world units grows by speed per second.
+            segmentLength += Time.fixedDeltaTime * speed;
 
             // One more point than the number of reached or growing segments, since point 0 is the
             // origin.
@@ -67,7 +67,7 @@ namespace Scrpts
                         // again.
                         star.transform.eulerAngles = new Vector3(0, 0, 30);
                         verticesCount = 1;
-                        time = 0;
+                        segmentLength = 0;
                         countOfStarRotation = 0;
                     }
                     return;
@@ -83,20 +83,20 @@ namespace Scrpts
     
                     var dir = (endPos - startPos).normalized;
     
-                    lastPos = startPos + dir * time;
+                    lastPos = startPos + dir * segmentLength;
                     
                     laserRenderer.SetPosition(lastIndex + 1, lastPos);
     
                     if (Vector3.Distance(lastPos, endPos) < 0.15f)
                     {
-                        // verticesCount never goes past vertices.Length; at the last vertex, time
-                        // just goes back to zero.
+                        // verticesCount never goes past vertices.Length; at the last vertex, the
+                        // length just goes back to zero.
                         if (verticesCount < vertices.Length)
                         {
                             verticesCount++;    
                         }
     
-                        time = 0;
+                        segmentLength = 0;
                     }
  
                     return;

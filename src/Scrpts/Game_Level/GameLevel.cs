@@ -281,17 +281,17 @@ namespace Scrpts.Game_Level
                 RowData row = rows[rowIndex];
                 for (var colIndex = 0; colIndex < row.Cells.Length; colIndex++)
                 {
-                    CellData cells = row.Cells[colIndex];
+                    CellData cell = row.Cells[colIndex];
 
                     // Empty cells are skipped; only cells marked as laser, mirror or star get an
                     // object.
-                    if (cells.ObjectType == ObjectType.None) continue;
+                    if (cell.ObjectType == ObjectType.None) continue;
 
-                    switch (cells.ObjectType)
+                    switch (cell.ObjectType)
                     {
                         #region laser
                         case ObjectType.Laser:
-                            LaserData laserData = cells.LaserObject;
+                            LaserData laserData = cell.LaserObject;
                             LaserPrefab laserPrefab = Prefabs.LaserPrefabs.FirstOrDefault((laser) => laser.LaserColor == laserData.LaserColor);
 
                             // An unknown laser colour falls back to the first laser prefab, so the
@@ -305,31 +305,31 @@ namespace Scrpts.Game_Level
                             // Setup runs as a coroutine because it waits whole frames; the object
                             // is shown at once, but its reward and price are set a few frames
                             // later.
-                            StartCoroutine(InitGridProperties(laserRenderer, cells.Editable, ParentType, laserData.PointsReward, laserData.PointsPriceValue));
+                            StartCoroutine(InitGridProperties(laserRenderer, cell.Editable, ParentType, laserData.PointsReward, laserData.PointsPriceValue));
                             break;
                         #endregion
 
                         #region mirror
                         case ObjectType.Mirror:
-                            MirrorData mirrorData = cells.MirrorObject;
+                            MirrorData mirrorData = cell.MirrorObject;
                             MirrorPrefab mirrorPrefab = Prefabs.MirrorPrefabs.FirstOrDefault((mirror) => mirror.MirrorType == mirrorData.MirrorType);
 
                             if (mirrorPrefab == null) mirrorPrefab = Prefabs.MirrorPrefabs[0];
 
                             var mirrorRenderer = Instantiate(mirrorPrefab.Prefab, mirrorData.WorldPosition, Quaternion.Euler(mirrorData.Rotation), gridControler.GridContainer.GetChild(mirrorData.Position.y).GetChild(mirrorData.Position.x)).GetComponent<ObjectUIExtension>();
-                            StartCoroutine(InitGridProperties(mirrorRenderer, cells.Editable, ParentType, mirrorData.PointsReward, mirrorData.PointsPriceValue));
+                            StartCoroutine(InitGridProperties(mirrorRenderer, cell.Editable, ParentType, mirrorData.PointsReward, mirrorData.PointsPriceValue));
                             break;
                         #endregion
 
                         #region star
                         case ObjectType.Star:
-                            StarData starData = cells.StarObject;
+                            StarData starData = cell.StarObject;
                             StarPrefab starPrefab = Prefabs.StarPrefab.FirstOrDefault((star) => star.Type == starData.Type);
 
                             if (starPrefab == null) starPrefab = Prefabs.StarPrefab[0];
 
                             var starRenderer = Instantiate(starPrefab.Prefab, starData.WorldPosition, Quaternion.Euler(starData.Rotation), gridControler.GridContainer.GetChild(starData.Position.y).GetChild(starData.Position.x)).GetComponent<ObjectUIExtension>();
-                            StartCoroutine(InitGridProperties(starRenderer, cells.Editable, ParentType, starData.PointsReward, starData.PointsPriceValue));
+                            StartCoroutine(InitGridProperties(starRenderer, cell.Editable, ParentType, starData.PointsReward, starData.PointsPriceValue));
                             break;
                         #endregion
                     }
@@ -793,22 +793,22 @@ namespace Scrpts.Game_Level
             int objPointsReward = 0;
 
             // Always looks in the grid rows, so Position must be a grid coordinate.
-            var levelData = GameLevelDatas[GameLevelIndex].gridData.Rows[Position.y].Cells[Position.x];
+            var cell = GameLevelDatas[GameLevelIndex].gridData.Rows[Position.y].Cells[Position.x];
 
-            if (!DataIsNull(levelData.LaserObject))
+            if (!DataIsNull(cell.LaserObject))
             {
-                objPointsReward = levelData.LaserObject.PointsReward;
-                Debug.Log($"laser reference: {objPointsReward.Equals(levelData.LaserObject.PointsReward)}");
+                objPointsReward = cell.LaserObject.PointsReward;
+                Debug.Log($"laser reference: {objPointsReward.Equals(cell.LaserObject.PointsReward)}");
             }
-            else if (!DataIsNull(levelData.MirrorObject))
+            else if (!DataIsNull(cell.MirrorObject))
             {
-                objPointsReward = levelData.MirrorObject.PointsReward;
-                Debug.Log($"mirror reference: {objPointsReward.Equals(levelData.MirrorObject.PointsReward)}");
+                objPointsReward = cell.MirrorObject.PointsReward;
+                Debug.Log($"mirror reference: {objPointsReward.Equals(cell.MirrorObject.PointsReward)}");
             }
-            else if (!DataIsNull(levelData.StarObject))
+            else if (!DataIsNull(cell.StarObject))
             {
-                objPointsReward = levelData.StarObject.PointsReward;
-                Debug.Log($"star reference: {objPointsReward.Equals(levelData.StarObject.PointsReward)}");
+                objPointsReward = cell.StarObject.PointsReward;
+                Debug.Log($"star reference: {objPointsReward.Equals(cell.StarObject.PointsReward)}");
             }
 
             // Invoked through the static delegate, so every subscribed GameLevel receives the
@@ -836,22 +836,22 @@ namespace Scrpts.Game_Level
             }
 
             int objPointsReward = 0;
-            var levelData = GameLevelDatas[GameLevelIndex].gridData.Rows[Position.y].Cells[Position.x];
+            var cell = GameLevelDatas[GameLevelIndex].gridData.Rows[Position.y].Cells[Position.x];
 
-            if (!DataIsNull(levelData.LaserObject))
+            if (!DataIsNull(cell.LaserObject))
             {
-                objPointsReward = levelData.LaserObject.PointsReward;
-                Debug.Log($"laser reference: {objPointsReward.Equals(levelData.LaserObject.PointsReward)}");
+                objPointsReward = cell.LaserObject.PointsReward;
+                Debug.Log($"laser reference: {objPointsReward.Equals(cell.LaserObject.PointsReward)}");
             }
-            else if (!DataIsNull(levelData.MirrorObject))
+            else if (!DataIsNull(cell.MirrorObject))
             {
-                objPointsReward = levelData.MirrorObject.PointsReward;
-                Debug.Log($"mirror reference: {objPointsReward.Equals(levelData.MirrorObject.PointsReward)}");
+                objPointsReward = cell.MirrorObject.PointsReward;
+                Debug.Log($"mirror reference: {objPointsReward.Equals(cell.MirrorObject.PointsReward)}");
             }
-            else if (!DataIsNull(levelData.StarObject))
+            else if (!DataIsNull(cell.StarObject))
             {
-                objPointsReward = levelData.StarObject.PointsReward;
-                Debug.Log($"star reference: {objPointsReward.Equals(levelData.StarObject.PointsReward)}");
+                objPointsReward = cell.StarObject.PointsReward;
+                Debug.Log($"star reference: {objPointsReward.Equals(cell.StarObject.PointsReward)}");
             }
 
             // Uses the reward stored now, not the amount added at hit start.

@@ -18,10 +18,10 @@ namespace Scrpts.Game_Level
         /// </summary>
         public static void SaveData(this PlayerData data)
         {
-            SaveGridData(data);
+            SavePlayerData(data);
         }
 
-        static void SaveGridData(PlayerData data)
+        static void SavePlayerData(PlayerData data)
         {
             if (!DataHandler.FileExist(DataHandler.GetFolderPath((PlayerDataPath))))
             {
@@ -42,12 +42,12 @@ namespace Scrpts.Game_Level
         {
             playerData = new PlayerData();
 
-            ReadGridData(ref playerData);
+            ReadPlayerData(ref playerData);
 
             readedData = playerData;
         }
 
-        static void ReadGridData(ref PlayerData data)
+        static void ReadPlayerData(ref PlayerData data)
         {
             if (!DataHandler.FileExist(DataHandler.GetFolderPath((PlayerDataPath))))
             {

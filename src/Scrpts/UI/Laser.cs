@@ -396,7 +396,7 @@ namespace Scrpts.UI
             {
                 ReflectData mergeData = new ReflectData();
 
-                int h = 0;
+                int mergedCount = 0;
 
                 for (int i = 0; i < reflectDatas.Count; i++)
                 {
@@ -406,29 +406,29 @@ namespace Scrpts.UI
                     {
                         (LaserSystem laser, Vector3 point, int index) temp = tempReflectData.lasers[j];
                         mergeData.lasers.Add((temp.laser, temp.point, mergeData.DataSize));
-                        h++;
+                        mergedCount++;
                     }
                     for (int j = 0; j < tempReflectData.mirrors.Count; j++)
                     {
-                        (MirrorSystem mirrors, Vector3 point, int index) temp = tempReflectData.mirrors[j];
-                        mergeData.mirrors.Add((temp.mirrors, temp.point, mergeData.DataSize));
-                        h++;
+                        (MirrorSystem mirror, Vector3 point, int index) temp = tempReflectData.mirrors[j];
+                        mergeData.mirrors.Add((temp.mirror, temp.point, mergeData.DataSize));
+                        mergedCount++;
                     }
                     for (int j = 0; j < tempReflectData.stars.Count; j++)
                     {
-                        (StarSystem stars, Vector3 point, int index) temp = tempReflectData.stars[j];
-                        mergeData.stars.Add((temp.stars, temp.point, mergeData.DataSize));
-                        h++;
+                        (StarSystem star, Vector3 point, int index) temp = tempReflectData.stars[j];
+                        mergeData.stars.Add((temp.star, temp.point, mergeData.DataSize));
+                        mergedCount++;
                     }
                     for (int j = 0; j < tempReflectData.points.Count; j++)
                     {
                         (Vector3 point, int index) temp = tempReflectData.points[j];
                         mergeData.points.Add((temp.point, mergeData.DataSize));
-                        h++;
+                        mergedCount++;
                     }
                 }
 
-                Debug.Log($"{h} and {mergeData.DataSize}");
+                Debug.Log($"{mergedCount} and {mergeData.DataSize}");
 
                 return mergeData;
             }
@@ -439,25 +439,25 @@ namespace Scrpts.UI
             /// </summary>
             public Vector3 GetPointByIndex(int elementIndex)
             {
-                (LaserSystem laser, Vector3 point, int index) LaserData = lasers.LastOrDefault(el => el.Item3 == elementIndex);
+                (LaserSystem laser, Vector3 point, int index) laserHit = lasers.LastOrDefault(el => el.Item3 == elementIndex);
 
-                if (LaserData.laser != null)
+                if (laserHit.laser != null)
                 {
-                    return LaserData.point;
+                    return laserHit.point;
                 }
 
-                (MirrorSystem mirror, Vector3 point, int index) MirrorData = mirrors.LastOrDefault(el => el.Item3 == elementIndex);
+                (MirrorSystem mirror, Vector3 point, int index) mirrorHit = mirrors.LastOrDefault(el => el.Item3 == elementIndex);
 
-                if (MirrorData.mirror != null)
+                if (mirrorHit.mirror != null)
                 {
-                    return MirrorData.point;
+                    return mirrorHit.point;
                 }
 
-                (StarSystem star, Vector3 point, int index) StarData = stars.LastOrDefault(el => el.Item3 == elementIndex);
+                (StarSystem star, Vector3 point, int index) starHit = stars.LastOrDefault(el => el.Item3 == elementIndex);
 
-                if (StarData.star != null)
+                if (starHit.star != null)
                 {
-                    return StarData.point;
+                    return starHit.point;
                 }
 
                 return Vector3.zero;
@@ -472,24 +472,24 @@ namespace Scrpts.UI
                 Vector3[] points = new Vector3[DataSize];
 
                 // Ajust points
-                foreach ((MirrorSystem mirror, Vector3 point, int data) in mirrors)
+                foreach ((MirrorSystem mirror, Vector3 point, int index) in mirrors)
                 {
-                    points[data] = point;
+                    points[index] = point;
                 }
 
-                foreach ((LaserSystem laser, Vector3 point, int data) in lasers)
+                foreach ((LaserSystem laser, Vector3 point, int index) in lasers)
                 {
-                    points[data] = point;
+                    points[index] = point;
                 }
 
-                foreach ((StarSystem star, Vector3 point, int data) in stars)
+                foreach ((StarSystem star, Vector3 point, int index) in stars)
                 {
-                    points[data] = new Vector3(float.NaN, 0, 0);
+                    points[index] = new Vector3(float.NaN, 0, 0);
                 }
 
-                foreach ((Vector3 point, int data) in this.points)
+                foreach ((Vector3 point, int index) in this.points)
                 {
-                    points[data] = point;
+                    points[index] = point;
                 }
 
                 List<Vector3> listofpoints = points.ToList();

@@ -101,9 +101,9 @@ namespace Scrpts.UI
 
         private void OnUpdatePosition(Vector2 position) => transform.position = position;
         
-        private void DropDownHandler() => StartCoroutine(OnDropDownMirrorDelayed());
+        private void DropDownHandler() => StartCoroutine(OnDropDownStarDelayed());
 
-        private IEnumerator OnDropDownMirrorDelayed()
+        private IEnumerator OnDropDownStarDelayed()
         {
             yield return new WaitForEndOfFrame();
             yield return new WaitForFixedUpdate();

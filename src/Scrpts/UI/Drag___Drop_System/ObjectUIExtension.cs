@@ -66,13 +66,13 @@ namespace Scrpts.UI.Drag___Drop_System
             Transform parent = lastParent;
             Vector2Int posXY = new Vector2Int(parent.GetSiblingIndex(), parent.parent.GetSiblingIndex());
             
-            bool anotherCell = false;
-            bool Mirror = false;
-            bool shop = true;
+            bool isOnGrid = false;
+            bool isOnInventory = false;
+            bool isOnShop = true;
             // With no balance or price provider subscribed, both default to 0, so the item is
             // free.
             var balance = GameLevel.GetPointsBalance != null ? GameLevel.GetPointsBalance(0) : 0;
-            var price = GameLevel.GetObjectPointsPrice != null ? GameLevel.GetObjectPointsPrice(posXY, anotherCell, Mirror, shop) : 0;
+            var price = GameLevel.GetObjectPointsPrice != null ? GameLevel.GetObjectPointsPrice(posXY, isOnGrid, isOnInventory, isOnShop) : 0;
 
             if (Scenes.IsEditorScene) price = 0;
 
