@@ -182,7 +182,7 @@ namespace Scrpts.Game_Level
             }
 
             ReadGridData(ref tmp);
-            ReadInvntoryData(ref tmp);
+            ReadInventoryData(ref tmp);
             ReadShopData(ref tmp);
 
             return tmp;
@@ -196,7 +196,7 @@ namespace Scrpts.Game_Level
             GameLevelData tmp = new GameLevelData();
 
             ReadGridData(ref tmp, index, editorData);
-            ReadInvntoryData(ref tmp, index, editorData);
+            ReadInventoryData(ref tmp, index, editorData);
             ReadShopData(ref tmp, index, editorData);
             ReadLevelData(ref tmp, index, editorData);
 
@@ -299,7 +299,7 @@ namespace Scrpts.Game_Level
         /// <summary>
         /// Same counting and gap handling as the array ReadGridData, for inventory.
         /// </summary>
-        static void ReadInvntoryData(ref GameLevelData[] data, bool editorData = false)
+        static void ReadInventoryData(ref GameLevelData[] data, bool editorData = false)
         {
             if (!DataHandler.FileExist(DataHandler.GetFolderPath((editorData ? EditorName : "") + InventoryGridPath)))
             {
@@ -343,13 +343,13 @@ namespace Scrpts.Game_Level
         /// <summary>
         /// Same player-then-editor fallback as the single-level ReadGridData.
         /// </summary>
-        static void ReadInvntoryData(ref GameLevelData data, int index, bool editorData = false)
+        static void ReadInventoryData(ref GameLevelData data, int index, bool editorData = false)
         {
             if (!DataHandler.FileExist(DataHandler.GetFolderPath((editorData ? EditorName : "") + InventoryGridPath)))
             {
                 if (!editorData)
                 {
-                    ReadInvntoryData(ref data, index, true);
+                    ReadInventoryData(ref data, index, true);
                 }
                 else
                 {
@@ -367,7 +367,7 @@ namespace Scrpts.Game_Level
 
                 if (!editorData)
                 {
-                    ReadInvntoryData(ref data, index, true);
+                    ReadInventoryData(ref data, index, true);
                 }
                 else
                 {

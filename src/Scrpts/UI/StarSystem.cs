@@ -124,7 +124,7 @@ namespace Scrpts.UI
         {
             // Laser colours that do not match leave the capture state unchanged, for both starting
             // and stopping.
-            if(!IsMachingColors(Type, laserColor)) return;
+            if(!IsMatchingColors(Type, laserColor)) return;
 
             IsCaptured = true;
             
@@ -144,7 +144,7 @@ namespace Scrpts.UI
         
         private void OnStopHitStarHandler (Color laserColor)
         {
-            if(!IsMachingColors(Type, laserColor)) return;
+            if(!IsMatchingColors(Type, laserColor)) return;
             
             IsCaptured = false;
             
@@ -192,7 +192,7 @@ namespace Scrpts.UI
         /// Exact colour equality: a laser must use the precise Unity preset, e.g. (1, 0, 0, 1) for
         /// Red, and a normal star accepts any colour.
         /// </summary>
-        private static bool IsMachingColors(StarType starType, Color laserColor)
+        private static bool IsMatchingColors(StarType starType, Color laserColor)
         {
             if (starType == StarType.normal) return true;
             else if (starType == StarType.Red) return laserColor == Color.red;
