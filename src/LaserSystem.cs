@@ -252,11 +252,7 @@ public class LaserSystem : MonoBehaviour
             return;
         }
 
-        Transform parentTrans = transform.parent;
-        Transform rowTrans = parentTrans.parent;
-
         // Uses the indices from the last save, not the current parent.
-        Vector2Int indices = LastPosition;
-        RemoveData?.Invoke(indices, IsOnGrid, IsOnInventory, IsOnShop);
+        RemoveData?.Invoke(LastPosition, IsOnGrid, IsOnInventory, IsOnShop);
     }
 }

@@ -67,11 +67,7 @@ public class LevelButtonRenderer : MonoBehaviour
         int newIndex = index + 1;
 
         // Numbers of 1000 and above show as "000".
-        string indextext = newIndex < 1000 ? newIndex.ToString() : "000";
-
-        string text = $"{indextext}";
-
-        buttonLevelTitleText.text = $"{text}";
+        buttonLevelTitleText.text = newIndex < 1000 ? newIndex.ToString() : "000";
     }
 
     public void ShowIndex()

@@ -148,7 +148,6 @@ namespace Scrpts
 
         double GetRotationByType()
         {
-            var rotation = lastObjectSelected.transform.GetChild(0).eulerAngles;
             switch (degreesType)
             {
                 case 0:
@@ -160,7 +159,7 @@ namespace Scrpts
                     // atan(1/2) is about 26.57 degrees.
                     return (Mathf.Atan(1f / 2) * Mathf.Rad2Deg);
                 case 3:
-                    return (double)45;
+                    return 45;
                 default:
                     break;
             }
@@ -276,7 +275,7 @@ namespace Scrpts
             rotation.z += direction * (float)degrees;
             // Rounds to two decimals so repeated steps do not build up float drift; for example
             // 26.565 becomes 26.57.
-            rotation.z = (float)Math.Round((double)rotation.z, 2, MidpointRounding.AwayFromZero);
+            rotation.z = (float)Math.Round(rotation.z, 2, MidpointRounding.AwayFromZero);
 
             lastObjectSelected.transform.rotation = Quaternion.Euler(rotation);
             // The simulated release runs the piece's drop handling after the turn.

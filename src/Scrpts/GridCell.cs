@@ -118,7 +118,7 @@ namespace Scrpts
                 var y = Mathf.Sin(angles[i] * Mathf.Deg2Rad);
                 
                 // Unit direction scaled to length 100.
-                Vector3 target = (Vector2.zero + new Vector2(x,y)) * 100;
+                Vector3 target = new Vector2(x,y) * 100;
                 Gizmos.DrawRay(transform.position, target);
             }
         }

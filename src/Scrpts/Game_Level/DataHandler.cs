@@ -26,16 +26,13 @@ namespace Scrpts.Game_Level
         }
         public static string GetPath(string folder, string fileName)
         {
-            string tmp = DataHandler.Path;
-
-            Debug.Log(tmp);
-            return System.IO.Path.Combine(tmp, folder, fileName) ?? "";
+            Debug.Log(Path);
+            return System.IO.Path.Combine(Path, folder, fileName) ?? "";
         }
         public static string GetFolderPath(string folder)
         {
-            string tmp = DataHandler.Path;
-            Debug.Log(tmp);
-            return System.IO.Path.Combine(tmp, folder) ?? "";
+            Debug.Log(Path);
+            return System.IO.Path.Combine(Path, folder) ?? "";
         }
 
         #endregion

@@ -49,12 +49,12 @@ namespace Scrpts.Game_Level
             // Scenes.IsEditorScene decides whether the editor or player copy is written.
             bool editorData = Scenes.IsEditorScene;
             // Throws IndexOutOfRangeException when index is outside the array.
-            GameLevelData tmp_data = data[index];
+            GameLevelData levelData = data[index];
 
-            SaveGridData(tmp_data, index, editorData);
-            SaveInventoryData(tmp_data, index, editorData);
-            SaveShopData(tmp_data, index, editorData);
-            SaveLevelData(tmp_data, index, editorData);
+            SaveGridData(levelData, index, editorData);
+            SaveInventoryData(levelData, index, editorData);
+            SaveShopData(levelData, index, editorData);
+            SaveLevelData(levelData, index, editorData);
         }
 
         static void SaveGridData(GameLevelData[] data, bool editorData = false)
@@ -174,18 +174,18 @@ namespace Scrpts.Game_Level
         /// </summary>
         public static GameLevelData[] ReadData()
         {
-            GameLevelData[] tmp = new GameLevelData[1000];
+            GameLevelData[] data = new GameLevelData[1000];
 
-            for (int i = 0; i < tmp.Length; i++)
+            for (int i = 0; i < data.Length; i++)
             {
-                tmp[i] = new GameLevelData();
+                data[i] = new GameLevelData();
             }
 
-            ReadGridData(ref tmp);
-            ReadInventoryData(ref tmp);
-            ReadShopData(ref tmp);
+            ReadGridData(ref data);
+            ReadInventoryData(ref data);
+            ReadShopData(ref data);
 
-            return tmp;
+            return data;
         }
         /// <summary>
         /// Each part prefers the player file and falls back separately to the editor file, then to
@@ -193,15 +193,15 @@ namespace Scrpts.Game_Level
         /// </summary>
         public static GameLevelData ReadData(int index, bool editorData)
         {
-            GameLevelData tmp = new GameLevelData();
+            GameLevelData data = new GameLevelData();
 
-            ReadGridData(ref tmp, index, editorData);
-            ReadInventoryData(ref tmp, index, editorData);
-            ReadShopData(ref tmp, index, editorData);
-            ReadLevelData(ref tmp, index, editorData);
+            ReadGridData(ref data, index, editorData);
+            ReadInventoryData(ref data, index, editorData);
+            ReadShopData(ref data, index, editorData);
+            ReadLevelData(ref data, index, editorData);
 
 
-            return tmp;
+            return data;
         }
 
         static void ReadGridData(ref GameLevelData[] data, bool editorData = false)
@@ -248,9 +248,7 @@ namespace Scrpts.Game_Level
                     continue;
                 }
 
-                GameGridData json = JsonUtility.FromJson<GameGridData>(File.ReadAllText(path));
-
-                data[i].gridData = json;
+                data[i].gridData = JsonUtility.FromJson<GameGridData>(File.ReadAllText(path));
             }
         }
         /// <summary>
@@ -291,9 +289,7 @@ namespace Scrpts.Game_Level
                 return;
             }
 
-            GameGridData json = JsonUtility.FromJson<GameGridData>(File.ReadAllText(path));
-
-            data.gridData = json;
+            data.gridData = JsonUtility.FromJson<GameGridData>(File.ReadAllText(path));
 
         }
         /// <summary>
@@ -335,9 +331,7 @@ namespace Scrpts.Game_Level
                     continue;
                 }
 
-                GameInventoryData json = JsonUtility.FromJson<GameInventoryData>(File.ReadAllText(path));
-
-                data[i].inventoryData = json;
+                data[i].inventoryData = JsonUtility.FromJson<GameInventoryData>(File.ReadAllText(path));
             }
         }
         /// <summary>
@@ -377,9 +371,7 @@ namespace Scrpts.Game_Level
                 return;
             }
 
-            GameInventoryData json = JsonUtility.FromJson<GameInventoryData>(File.ReadAllText(path));
-
-            data.inventoryData = json;
+            data.inventoryData = JsonUtility.FromJson<GameInventoryData>(File.ReadAllText(path));
         }
 
         /// <summary>
@@ -421,9 +413,7 @@ namespace Scrpts.Game_Level
                     continue;
                 }
 
-                GameShopData json = JsonUtility.FromJson<GameShopData>(File.ReadAllText(path));
-
-                data[i].shopData = json;
+                data[i].shopData = JsonUtility.FromJson<GameShopData>(File.ReadAllText(path));
             }
         }
         /// <summary>
@@ -462,9 +452,7 @@ namespace Scrpts.Game_Level
                 return;
             }
 
-            GameShopData json = JsonUtility.FromJson<GameShopData>(File.ReadAllText(path));
-
-            data.shopData = json;
+            data.shopData = JsonUtility.FromJson<GameShopData>(File.ReadAllText(path));
         }
 
         /// <summary>
@@ -504,12 +492,12 @@ namespace Scrpts.Game_Level
                 return;
             }
 
-            GameLevelProperties json = JsonConvert.DeserializeObject<GameLevelProperties>(File.ReadAllText(path));
+            GameLevelProperties properties = JsonConvert.DeserializeObject<GameLevelProperties>(File.ReadAllText(path));
             // The balance is zeroed on every load, so a level always starts with no points
             // whatever the file holds.
-            json.pointsBalance = 0;
+            properties.pointsBalance = 0;
 
-            data.properties = json;
+            data.properties = properties;
         }
 
         #endregion

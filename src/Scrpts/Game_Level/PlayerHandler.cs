@@ -63,9 +63,7 @@ namespace Scrpts.Game_Level
                 return;
             }
 
-            PlayerData json = JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
-
-            data = json;
+            data = JsonUtility.FromJson<PlayerData>(File.ReadAllText(path));
         }
 
     }

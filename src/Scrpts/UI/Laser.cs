@@ -41,8 +41,6 @@ namespace Scrpts.UI
         /// </summary>
         private static ReflectData CalculateNewReflect(this LineRenderer lineRenderer, Vector3 startPos, Vector3 direction, float laserDistance, int dataSize)
         {
-            Ray raycast = new Ray(startPos, direction);
-
             (ReflectData, RaycastHit2D, bool) result = ReflectLaser(lineRenderer, startPos, direction, laserDistance, dataSize);
 
             ReflectData reflectDataTemp = result.Item1;
@@ -112,7 +110,7 @@ namespace Scrpts.UI
 
                     hitData = hits[i];
 
-                    Vector3 hitPoint = (Vector3) hitData.point;
+                    Vector3 hitPoint = hitData.point;
                     reflectDataTemp.points.Add((hitPoint, reflectDataTemp.DataSize + dataSize));
 
                     hasHit = true;
@@ -151,12 +149,10 @@ namespace Scrpts.UI
         /// </summary>
         private static (Vector3, Vector3, float) CalculateReflectedInfo(ReflectData reflectData, RaycastHit2D hit, float laserDistance, Vector2 previosPoint, Vector2 lastPoint)
         {
-            _ = Vector2.Distance(lastPoint, previosPoint);
+            Vector2 direction = Vector2.Reflect(lastPoint - previosPoint, hit.normal);
+            direction = direction.normalized.FixDirection();
 
-            Vector2 _direction = Vector2.Reflect(lastPoint - previosPoint, hit.normal);
-            _direction = _direction.normalized.FixDirection();
-
-            return (lastPoint, _direction, laserDistance);
+            return (lastPoint, direction, laserDistance);
         }
 
         public struct RaycastData 

@@ -151,11 +151,9 @@ namespace Scrpts.UI
 
             Vector3 angle_ = mirrorCell.rotation.eulerAngles; //get rotation
 
-            MirrorType type_ = MirrorType;
-
             bool editable_ = mirrorCell.GetComponent<ObjectUIExtension>().EditableObject;
 
-            SaveData?.Invoke(posXY_, position_, angle_, type_, PointsReward, PointsPriceValue, editable_, IsOnGrid, IsOnInventory, IsOnShop);
+            SaveData?.Invoke(posXY_, position_, angle_, MirrorType, PointsReward, PointsPriceValue, editable_, IsOnGrid, IsOnInventory, IsOnShop);
             
             // Kept so that a later pick-up removes the entry under the index it was saved with,
             // even after the object has been moved.
@@ -168,8 +166,7 @@ namespace Scrpts.UI
             
             // Uses the stored index because during pick-up the object has already been re-parented
             // to the canvas.
-            Vector2Int posXY_ = LastPosition;
-            RemoveData?.Invoke(posXY_, IsOnGrid, IsOnInventory, IsOnShop);
+            RemoveData?.Invoke(LastPosition, IsOnGrid, IsOnInventory, IsOnShop);
         }
     }
 }

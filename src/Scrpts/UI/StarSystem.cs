@@ -184,8 +184,7 @@ namespace Scrpts.UI
         {
             if(!IsOnGrid && !IsOnInventory && !IsOnShop) return;
             
-            Vector2Int posXY_ = LastPosition; 
-            RemoveData?.Invoke(posXY_, IsOnGrid, IsOnInventory, IsOnShop);
+            RemoveData?.Invoke(LastPosition, IsOnGrid, IsOnInventory, IsOnShop);
         }
 
         /// <summary>

@@ -56,9 +56,8 @@ namespace Scrpts.UI.Drag___Drop_System
 
         protected Vector2 GetActuallyPosition()
         {
-            Vector2 actuallyPosition = lastCachedPosition;
             // The cached value is a screen position; converting it needs a main camera.
-            return Camera.main.ScreenToWorldPoint(actuallyPosition);
+            return Camera.main.ScreenToWorldPoint(lastCachedPosition);
         }
     }
 }
