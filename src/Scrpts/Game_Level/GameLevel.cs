@@ -232,9 +232,9 @@ namespace Scrpts.Game_Level
                 {
                     Transform Cell = Row.GetChild(j);
 
-                    for (int objsCount = 0; objsCount < Cell.childCount; objsCount++)
+                    for (int objIndex = 0; objIndex < Cell.childCount; objIndex++)
                     {
-                        UnityEngine.Object.Destroy(Cell.GetChild(objsCount).gameObject);
+                        UnityEngine.Object.Destroy(Cell.GetChild(objIndex).gameObject);
                     }
                 }
             }

@@ -333,10 +333,10 @@ namespace Scrpts.UI
             {
                 double radians = degrees[i] * Mathf.Deg2Rad;
 
-                double x_1 = System.Math.Cos(radians);
-                double y_1 = System.Math.Sin(radians);
+                double x = System.Math.Cos(radians);
+                double y = System.Math.Sin(radians);
 
-                vector2s[i] = new Vector2((float)x_1, (float)y_1);
+                vector2s[i] = new Vector2((float)x, (float)y);
             }
 
             return vector2s;

@@ -89,12 +89,12 @@ namespace Scrpts.UI
             transform.parent.GetComponent<Image>().color = color;
 
             // Degrees per second, so a captured star turns through about 50 degrees each second.
-            float SPEEDROTATION = 50;
+            float rotationSpeed = 50;
             
             // The captured spin uses Time.deltaTime, which inside FixedUpdate returns the fixed
             // step.
             if (IsCaptured)
-                transform.eulerAngles += new Vector3(0, 0, Time.deltaTime * SPEEDROTATION);
+                transform.eulerAngles += new Vector3(0, 0, Time.deltaTime * rotationSpeed);
             else
                 transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, 0);
         }
