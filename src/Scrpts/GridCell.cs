@@ -94,19 +94,19 @@ namespace Scrpts
 
                 float step;
 
-                var y = 0;
+                var sameStepCount = 0;
                 var shortStep = i % 2 != 0;
                 for (int j = 0; j < 8; j++)
                 {
-                    y++;
+                    sameStepCount++;
 
                     // For even i the steps go 13.3, 13.3, 9.2, 9.2, ...; for odd i they start at
                     // 9.2.
                     step = shortStep ? 9.2f : 13.3f;
                     angles.Add(angles[angles.Count - 1] + step);
-                    if (y == 2)
+                    if (sameStepCount == 2)
                     {
-                        y = 0;
+                        sameStepCount = 0;
                         shortStep = !shortStep;
                     }
                 }
